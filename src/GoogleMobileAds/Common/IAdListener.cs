@@ -1,0 +1,20 @@
+#if UNITY_EDITOR || UNITY_ANDROID || UNITY_IPHONE
+
+namespace GoogleMobileAds.Common
+{
+    internal interface IAdListener
+    {
+        void FireAdLoaded();
+
+        void FireAdFailedToLoad(string message);
+
+        void FireAdOpened();
+
+        void FireAdClosing();
+
+        void FireAdClosed();
+
+        void FireAdLeftApplication();
+    }
+}
+#endif

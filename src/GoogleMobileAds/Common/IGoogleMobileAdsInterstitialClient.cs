@@ -1,0 +1,19 @@
+#if UNITY_EDITOR || UNITY_ANDROID || UNITY_IPHONE
+using GoogleMobileAds.Api;
+
+namespace GoogleMobileAds.Common
+{
+    internal interface IGoogleMobileAdsInterstitialClient
+    {
+        void CreateInterstitialAd(string adUnitId);
+
+        void LoadAd(AdRequest request);
+
+        bool IsLoaded();
+
+        void ShowInterstitial();
+
+        void DestroyInterstitial();
+    }
+}
+#endif
