@@ -56,7 +56,7 @@ public class MainMenuUIEventAdapter : MonoBehaviour
 
 	public void QuitBtnClickHandler()
 	{
-
+		Application.Quit();
 	}
 
 	public void MutedBtnClickHandler()

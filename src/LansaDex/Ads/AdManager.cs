@@ -58,7 +58,7 @@ namespace LansaDex.Ads
                         InterstitialAdNetwork network = (InterstitialAdNetwork)(ctor.Invoke(null));
                         // The network's position in the argument list becomes its starting
                         // priority.
-                        network.Initialize(idx, ii, isChildTargeted, useTestMode);
+                        network.Initialize(idx++, ii, isChildTargeted, useTestMode);
                         network.OnFinished += interstitialDefaultHandle;
                         network.OnSkipped += interstitialDefaultHandle;
                         network.OnLoadFail += interstitialFailHandle;

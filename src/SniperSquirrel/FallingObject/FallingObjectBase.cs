@@ -182,8 +182,8 @@ namespace SniperSquirrel.FallingObject
         }
 
         /// <summary>
-        /// Resets a killed object for reuse. Awake already subscribes, so dropping without a prior
-        /// Kill adds a second gravity handler and each change is applied twice.
+        /// Resets a killed or fresh object for reuse. The gravity handler is dropped before it is added,
+        /// so an object subscribed in Awake takes each change once.
         /// </summary>
         public void Drop()
         {
@@ -194,6 +194,7 @@ namespace SniperSquirrel.FallingObject
             _mvmt.Move(1.0f, 1.0f);
             // For example, a default of 1.0 with a multiplier of 1.5 gives 1.5.
             rigidbody2D.gravityScale = _defaultGravityScale * Singleton<GameManager>.Instance.GravityMultiplier;
+            Singleton<GameManager>.Instance.GravityUpdate -= new GravityUpdateEventHandler(OnGravityChange);
             Singleton<GameManager>.Instance.GravityUpdate += new GravityUpdateEventHandler(OnGravityChange);
         }
 

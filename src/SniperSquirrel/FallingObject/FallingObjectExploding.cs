@@ -36,7 +36,7 @@ namespace SniperSquirrel.FallingObject
                 while (tempAngle < 2 * Mathf.PI)
                 {
                     explosionPiece = (GameObject)Instantiate(explosionPiecePrefab, transform.position, Quaternion.identity);
-                    explosionPiece.transform.localScale.Scale(2.0f * Singleton<GameManager>.Instance.ObjectScale);
+                    explosionPiece.transform.localScale = Vector3.Scale(explosionPiece.transform.localScale, 2.0f * Singleton<GameManager>.Instance.ObjectScale);
                     // Scaled by ObjectScale.y, like move speed.
                     Vector2 force = ExplosionForce * Singleton<GameManager>.Instance.ObjectScale.y *
                         new Vector2(Mathf.Cos(tempAngle), Mathf.Sin(tempAngle));
