@@ -25,7 +25,6 @@ namespace UnityEngine
 		}
 
 		public static bool operator !=(Object x, Object y) { return !(x == y); }
-		public static implicit operator bool(Object o) { return o != null; }
 		public override bool Equals(object o) { return this == (o as Object); }
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name; }

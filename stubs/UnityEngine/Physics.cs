@@ -13,11 +13,10 @@ namespace UnityEngine
 		public Vector2 velocity;
 		public float gravityScale = 1f;
 		public bool isKinematic;
-		public float mass = 1f;
 
 		public void AddForce(Vector2 force, ForceMode2D mode)
 		{
-			velocity += (mode == ForceMode2D.Impulse ? force : force * Time.deltaTime) / mass;
+			velocity += mode == ForceMode2D.Impulse ? force : force * Time.deltaTime;
 		}
 	}
 
@@ -62,7 +61,6 @@ namespace UnityEngine
 	{
 		public Collider2D collider { get; internal set; }
 		public GameObject gameObject { get { return collider.gameObject; } }
-		public Rigidbody2D rigidbody { get { return collider.rigidbody2D; } }
 	}
 
 	public static class Physics2D

@@ -66,13 +66,12 @@ namespace UnityEngine
 	{
 		public Rect rect { get; private set; }
 		public Bounds bounds { get; private set; }
-		public float pixelsPerUnit { get; private set; }
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
 		{
 			var size = new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f);
 			var center = new Vector3((0.5f - pivot.x) * size.x, (0.5f - pivot.y) * size.y, 0f);
-			return new Sprite { rect = rect, pixelsPerUnit = pixelsPerUnit, bounds = new Bounds(center, size), name = texture.name };
+			return new Sprite { rect = rect, bounds = new Bounds(center, size), name = texture.name };
 		}
 	}
 
@@ -104,13 +103,6 @@ namespace UnityEngine
 
 		/// <summary>Replaces the live particles with the first size of the given ones.</summary>
 		public void SetParticles(Particle[] particles, int size) { _particles = particles.Take(size).ToArray(); }
-
-		public int GetParticles(Particle[] particles)
-		{
-			int n = System.Math.Min(particles.Length, _particles.Length);
-			System.Array.Copy(_particles, particles, n);
-			return n;
-		}
 	}
 
 	public sealed class Animator : Behaviour

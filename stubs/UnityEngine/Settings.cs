@@ -136,7 +136,6 @@ namespace UnityEngine
 
 		public static Vector3 mousePosition { get; private set; }
 		public static Touch[] touches { get; private set; } = new Touch[0];
-		public static int touchCount { get { return touches.Length; } }
 
 		public static bool GetMouseButtonDown(int button) { return button == 0 && _down && !_wasDown; }
 		public static bool GetMouseButton(int button) { return button == 0 && _down; }
