@@ -28,7 +28,9 @@ namespace GoogleMobileAds.Api
 		private bool _loaded;
 
 		public event EventHandler<EventArgs> AdLoaded;
+#pragma warning disable CS0067 // a load never fails here, so this is never raised
 		public event EventHandler<AdFailedToLoadEventArgs> AdFailedToLoad;
+#pragma warning restore CS0067
 		public event EventHandler<EventArgs> AdClosed;
 
 		public InterstitialAd(string adUnitId) { }

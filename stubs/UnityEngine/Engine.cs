@@ -337,7 +337,7 @@ namespace UnityEngine
 		{
 			for (Type t = from.GetType(); t != null && t != typeof(Object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if ((f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsInitOnly && (f.Attributes & FieldAttributes.NotSerialized) == 0
+					if ((f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false)
 						&& !typeof(Delegate).IsAssignableFrom(f.FieldType))
 						f.SetValue(to, CopyValue(f.GetValue(from), map));
 		}
@@ -366,7 +366,7 @@ namespace UnityEngine
 					list.Add(CopyValue(item, map));
 				return list;
 			}
-			if ((value.GetType().Attributes & TypeAttributes.Serializable) != 0 && !(value is Delegate))
+			if (value.GetType().IsDefined(typeof(SerializableAttribute), false) && !(value is Delegate))
 			{
 				object copy = Activator.CreateInstance(value.GetType());
 				CopyFields(value, copy, map);
