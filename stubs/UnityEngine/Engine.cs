@@ -313,6 +313,7 @@ namespace UnityEngine
 			copy.SetActive(source.activeSelf);
 			map[source] = copy;
 			map[source.transform] = copy.transform;
+			copy.transform.parent = parent;
 			copy.transform.localPosition = source.transform.localPosition;
 			copy.transform.localScale = source.transform.localScale;
 			copy.transform.rotation = source.transform.rotation;
@@ -321,11 +322,6 @@ namespace UnityEngine
 				var component = (Component)Activator.CreateInstance(c.GetType());
 				copy.Attach(component);
 				map[c] = component;
-			}
-			if (parent != null)
-			{
-				copy.transform.parent = parent;
-				copy.transform.localPosition = source.transform.localPosition;
 			}
 			foreach (Transform child in source.transform.children)
 				CopyTree(child.gameObject, copy.transform, map);
