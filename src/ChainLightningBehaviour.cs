@@ -56,7 +56,7 @@ public class ChainLightningBehaviour : MonoBehaviour
 
         if (controller != null)
         {
-            var nextObject = FindNextObject(controller.target);
+            var nextObject = controller.target != null ? FindNextObject(controller.target) : null;
 
             if (nextObject != null)
             {
@@ -75,10 +75,13 @@ public class ChainLightningBehaviour : MonoBehaviour
             }
             else
             {
-                // With no unvisited object in range, both ends are destroyed and no further jump
-                // is scheduled.
+                // With no target or no unvisited object in range, the ends are destroyed and no
+                // further jump is scheduled.
                 GameObject.Destroy(controller.initial.gameObject, 0.01f);
-                GameObject.Destroy(controller.target.gameObject, 0.01f);
+                if (controller.target != null)
+                {
+                    GameObject.Destroy(controller.target.gameObject, 0.01f);
+                }
                 StopParticles();
             }
         }

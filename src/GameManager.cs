@@ -160,8 +160,6 @@ public class GameManager : Singleton<GameManager>
 		get{ return _gravityMultiplier; }
 		set
 		{ 
-			// The backing field is only written inside OnGravityChange when a listener exists, so
-			// with no subscribers this setter leaves the multiplier unchanged.
 			OnGravityChange( value );
 		}
 	}
@@ -457,13 +455,11 @@ public class GameManager : Singleton<GameManager>
 
 	public void OnGravityChange( float newGravity )
 	{
+		_gravityMultiplier = newGravity;
 		if( GravityUpdate != null )
 		{
 			Debug.Log( string.Format( "Gravity Multiplier was changed to {0}", newGravity ) );
 			GravityUpdate( this, new GravityUpdateEventArgs( newGravity ) );
-			// Assignment sits inside the null check; without a subscriber the new value is dropped
-			// and the getter keeps returning the old one.
-			_gravityMultiplier = newGravity;
 		}
 	}
 

@@ -56,7 +56,7 @@ public class SoundManager : MonoBehaviour
 			_bgSource.Play();
 			break;
 			case SoundType.PlayerMovement:
-			_playerMoveSource.Play();
+			_playerMoveSource.Stop();
 			_playerMoveSource.clip = clip;
 			_playerMoveSource.Play();
 			break;

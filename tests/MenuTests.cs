@@ -137,7 +137,7 @@ public class MenuTests
 		Assert.Equal(new object[] { 100, 60f, 10 }, new object[] { inf.Points, inf.TimeToComplete, inf.BoltsUsed });
 		save.SetChallengeScore(S(100, 50, 10), 1);
 		var fresh = save.ChallengeScores[0];
-		Assert.Equal(new object[] { 100, 0f, 0 }, new object[] { fresh.Points, fresh.TimeToComplete, fresh.BoltsUsed });
+		Assert.Equal(new object[] { 100, 50f, 10 }, new object[] { fresh.Points, fresh.TimeToComplete, fresh.BoltsUsed });
 		var slot = save.Act01Scores[3];
 		slot.Points = 100;
 		slot.TimeToComplete = 50;

@@ -40,6 +40,7 @@ public class RunFireSpawnTests
 		Assert.Equal(3 * 512f, tileJump, 1);
 		Assert.Equal(((TerrainManager)UnityEngine.Object.FindObjectOfType(typeof(TerrainManager))).TerrainWidth, pieceJump, 1);
 		Assert.True(sign == null);
+		Activator.CreateInstance(typeof(TerrainManager).Assembly.GetType("SniperSquirrel.RandomTerrain.TerrainPieceData"));
 	}
 
 	[Fact]

@@ -121,6 +121,19 @@ public class ScoringTests
 	}
 
 	[Fact]
+	public void ReusedFallerFallsAtItsScaledSpeed()
+	{
+		Play.Endless();
+		var acorn = Play.Drop<FallingObjectNormal>("Acorn", At(0.5f, 0.9f));
+		Frames(1);
+		acorn.Kill();
+		acorn.gameObject.SetActive(true);
+		acorn.Drop();
+		float speed = Scenes.Prefabs["Acorn"].GetComponent<MovementComponent2D>().MoveSpeed.y * Play.Game.ObjectScale.y;
+		Assert.Equal(speed, acorn.rigidbody2D.velocity.y, 3);
+	}
+
+	[Fact]
 	public void StarGivesExplodingBoltWhoseBlastKillsObjects()
 	{
 		Play.Endless(false, "_isDebug=false");

@@ -81,6 +81,11 @@ public class ServiceTests
 		ads.ShowInterstitial();
 		Assert.Equal(new[] { 1, 0, 0 }, Shows());
 		Assert.Equal(2, _done);
+		AdManager none = Ads();
+		none.ShowInterstitial();
+		AndroidJavaObject.connectivity = true;
+		none.ShowInterstitial();
+		Assert.Equal(4, _done);
 	}
 
 	[Fact]
@@ -224,6 +229,11 @@ public class ServiceTests
 		Play.Wait(0.5f);
 		Assert.True(b == null && c == null && far != null);
 		Assert.Equal(0, particles.particleCount);
+		GameObject again = At("Untagged", 5);
+		boltObject.GetComponent<ChainLightningBehaviour>().StartLightning(again.transform);
+		Assert.True(particles.isPlaying);
+		Play.Wait(0.6f);
+		Assert.True(again == null && !particles.isPlaying);
 	}
 
 	private static IEnumerator Steps(List<object> seen, object value)

@@ -89,7 +89,6 @@ namespace UnityEngine
 		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
 		public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
-		public static void DebugBreak() { }
 	}
 
 	/// <summary>Kept in a file in persistentDataPath, so the values survive a restart.</summary>

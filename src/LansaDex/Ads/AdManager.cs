@@ -11,7 +11,7 @@ namespace LansaDex.Ads
      */
     public class AdManager
     {
-        private List<InterstitialAdNetwork> _networks;
+        private List<InterstitialAdNetwork> _networks = new List<InterstitialAdNetwork>();
         private const string TEST_IP_ADDR = "8.8.8.8";
         public event AdFinishedHandler OnAdCompleted;
         private const float PING_TIMEOUT = 0.5f;
@@ -100,7 +100,7 @@ namespace LansaDex.Ads
             bool isConnected = (_adHelper != null && _adHelper.CallStatic<bool>("hasInternetConnectivity",_currentActivity));
             Debug.Log("Connected? " + isConnected);
             
-            if(!isConnected)
+            if(!isConnected && _dummyAd != null)
             {
                 // Completion then comes from the dummy network's finished or skipped handlers.
                 _dummyAd.ShowAd();

@@ -75,8 +75,9 @@ namespace SniperSquirrel.FallingObject
         {
             Singleton<GameManager>.Instance.GravityUpdate += new GravityUpdateEventHandler(OnGravityChange);
             _mvmt = GetComponent<MovementComponent2D>();
-            // Awake runs once per instance, so reused objects are not scaled again.
-            _mvmt.MoveSpeed *= Singleton<GameManager>.Instance.ObjectScale.y;
+            // Awake runs once per instance, so reused objects are not scaled again. MovementComponent2D
+            // scales the vertical speed itself.
+            _mvmt.MoveSpeed.x *= Singleton<GameManager>.Instance.ObjectScale.y;
 
             // Captured before any multiplier; Drop rebuilds gravity from this value so multipliers
             // never compound.

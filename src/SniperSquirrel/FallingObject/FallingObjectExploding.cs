@@ -46,8 +46,6 @@ namespace SniperSquirrel.FallingObject
                     // is infinite and one piece spawns.
                     tempAngle += 2.0f * Mathf.PI / NumberOfPieces;
                 }
-
-                Debug.DebugBreak();
             }
 
             // The stun applies whether or not a piece prefab is set.

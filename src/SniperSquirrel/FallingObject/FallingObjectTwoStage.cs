@@ -62,10 +62,10 @@ namespace SniperSquirrel.FallingObject
         // Format "+#;-#;0" shows 100 as "+100", -50 as "-50" and zero as "0".
         GameManager.Instance.ShowScoreText(transform.position, PointsOnFirstHit.ToString("+#;-#;0"), new Color(1.0f,1.0f,0.0f));
         
-        if (DestructionPrefab != null)
+        if (FirstStageParticleSystem != null)
         {
           GameObject o =
-            ((GameObject)Instantiate(DestructionPrefab,
+            ((GameObject)Instantiate(FirstStageParticleSystem,
                                      transform.position, 
                                      Quaternion.identity));
           // Particle size and speed follow the object scale so effects match scaled objects; for

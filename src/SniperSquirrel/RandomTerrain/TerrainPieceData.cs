@@ -13,9 +13,9 @@ namespace SniperSquirrel.RandomTerrain
     public Vector2[] groundPoints;
     public Vector2[] triggerPoints;
     /// <summary>
-    /// Passes nulls to a constructor that reads pointCount, so this overload throws.
+    /// Leaves the sprite and the points unset.
     /// </summary>
-    public TerrainPieceData() : this (null, null, null) {}
+    public TerrainPieceData() {}
 
     public TerrainPieceData(Sprite sprite, 
                             EdgeCollider2D triggerCollider,

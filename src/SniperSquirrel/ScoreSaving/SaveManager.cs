@@ -227,6 +227,8 @@ namespace SniperSquirrel.ScoreSaving
                                        bool infiniteMode)
     {
       bool modified = false;
+      // A slot with no time yet has never been completed, so its zero time and bolts don't count.
+      bool isFresh = highScore.TimeToComplete == 0;
       // Always interested in more points
       if (highScore.Points < playerScore.Points)
       {
@@ -251,14 +253,12 @@ namespace SniperSquirrel.ScoreSaving
       }
       else // Normal Mode
       {
-        // A stored time of 0 is never beaten by a lower one, so a fresh slot keeps its 0 time and
-        // 0 bolts.
-        if (highScore.TimeToComplete > playerScore.TimeToComplete)
+        if (isFresh || highScore.TimeToComplete > playerScore.TimeToComplete)
         {
           highScore.TimeToComplete = playerScore.TimeToComplete;
           modified = true;
         }
-        if (highScore.BoltsUsed > playerScore.BoltsUsed)
+        if (isFresh || highScore.BoltsUsed > playerScore.BoltsUsed)
         {
           highScore.BoltsUsed = playerScore.BoltsUsed;
           modified = true;

@@ -51,7 +51,7 @@ namespace LansaDex.Ads.AdNetworks
             {
                 Debug.LogWarning("Platform does not support UnityAds.");
                 IsReady = false;
-                IsLoading = true;
+                IsLoading = false;
                 _isSupported = false;
             }
             // Set on both branches, so on an unsupported platform later calls also return early
