@@ -12,8 +12,8 @@ public class MovementComponent2D : MonoBehaviour
     /// </summary>
     void Start()
     {
-        // Only the vertical speed and the reduction are scaled by ObjectScale.y. MoveSpeed.x is
-        // left as set in the inspector.
+        // Only the vertical speed and the reduction are scaled here by ObjectScale.y. MoveSpeed.x is
+        // not; FallingObjectBase scales it for falling objects.
         MoveSpeed.y *= GameManager.Instance.ObjectScale.y;
         SpeedReduction *= GameManager.Instance.ObjectScale.y;
     }
