@@ -394,7 +394,7 @@ public class GameManager : Singleton<GameManager>
 		Screen.autorotateToPortraitUpsideDown = false;
 
 		// Use available area to our advantage, ideally.
-		float screenAspect = (float)Screen.width / (float)Screen.height;
+		float screenAspect = (float)Screen.width / Screen.height;
 		CurrentCamera.aspect = screenAspect;
 		CurrentCamera.ResetAspect();
 
@@ -408,7 +408,7 @@ public class GameManager : Singleton<GameManager>
 
 		foreach( var kvp in _aspectRatioToTag )
 		{
-			float diff = Mathf.Abs( (float)kvp.Key - screenAspect );
+			float diff = Mathf.Abs( kvp.Key - screenAspect );
 			if( diff < bestDiff )
 			{
 				bestAspect = kvp.Key;

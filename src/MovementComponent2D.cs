@@ -32,8 +32,8 @@ public class MovementComponent2D : MonoBehaviour
 
         // Abs drops the cosine's sign, so the horizontal direction comes only from horizAxisValue.
         // For example, rotation 180 with MoveSpeed.x 1 gives 1, not -1.
-        float baseHorizSpeed = Mathf.Abs(MoveSpeed.x * Mathf.Cos((float)rotation * Mathf.Deg2Rad));
-        float baseVertSpeed = MoveSpeed.y * Mathf.Sin((float)rotation * Mathf.Deg2Rad);
+        float baseHorizSpeed = Mathf.Abs(MoveSpeed.x * Mathf.Cos(rotation * Mathf.Deg2Rad));
+        float baseVertSpeed = MoveSpeed.y * Mathf.Sin(rotation * Mathf.Deg2Rad);
 
         if (horizAxisValue != 0)
         {

@@ -151,7 +151,7 @@ public class PlayerBehaviour : MonoBehaviour
 		float angle = Mathf.Atan2(offs.y, offs.x);
 		
 		// Past straight up the swipe points backwards, so the fox looks back.
-		if(angle > Mathf.PI/(float)2)
+		if(angle > Mathf.PI/2)
 		{
 			_foxAnimator.SetBool("look_back", true);
 		}

@@ -86,7 +86,7 @@ namespace SniperSquirrel.RandomTerrain
             0), Space.World);
         
         TerrainPieceBehaviour tpb = 
-          (_pieces[pieceCount].AddComponent<TerrainPieceBehaviour>() as TerrainPieceBehaviour);
+          _pieces[pieceCount].AddComponent<TerrainPieceBehaviour>();
         tpb.manager = this;
       }
     }

@@ -43,7 +43,7 @@ namespace SniperSquirrel.RandomTerrain
       for (int i = 0; i < groundPoints.Length; i++)
       {
         groundPoints[i] = triggerPoints [i] + 
-          ((float)groundOffset * Vector2.up);
+          (groundOffset * Vector2.up);
       }
     }
   }
