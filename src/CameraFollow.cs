@@ -34,7 +34,7 @@ public class CameraFollow : MonoBehaviour
 	
 	void updatePosition()
 	{		
-		var leftEdge = camera.ScreenToWorldPoint(_rightEdge).x;
+		var leftEdge = camera.ScreenToWorldPoint(_leftEdge).x;
 		// Follows only once the target is past a third of the screen width.
 		if(target == null || target.position.x <= leftEdge)
 		{
@@ -44,7 +44,7 @@ public class CameraFollow : MonoBehaviour
 		// No new move is planned while one is running.
 		if(!_bIsMoving)
 		{
-			var rightEdge = camera.ScreenToWorldPoint(_leftEdge).x;
+			var rightEdge = camera.ScreenToWorldPoint(_rightEdge).x;
 			// Aims at the target's predicted position after timeToMove, e.g. speed 300 over 0.75 s
 			// adds 225 units.
 			_dist = target.position.x + (_useAutoMove ? _autoMove.Speed.x : target.rigidbody2D.velocity.x)*timeToMove - rightEdge;	
