@@ -316,15 +316,15 @@ public class GameManager : Singleton<GameManager>
 			AudioManager.PlaySound( SoundType.Background, MenuBGSound );
 
 			// Setting the mute button staff
-			GameObject obj = GameObject.FindGameObjectWithTag( "UnmuteBtn" );
-			GameObject obj1 = GameObject.FindGameObjectWithTag( "MuteBtn" );
+			GameObject unmuteBtn = GameObject.FindGameObjectWithTag( "UnmuteBtn" );
+			GameObject muteBtn = GameObject.FindGameObjectWithTag( "MuteBtn" );
 			if( AudioManager.IsMuted )
 			{
 				// When muted, the mute button is moved behind and disabled so only the unmute
 				// button can be pressed.
-				obj1.transform.SetAsFirstSibling();
-				obj1.GetComponent<Button>().interactable = false;
-				obj.GetComponent<Button>().interactable = true;
+				muteBtn.transform.SetAsFirstSibling();
+				muteBtn.GetComponent<Button>().interactable = false;
+				unmuteBtn.GetComponent<Button>().interactable = true;
 			}
 			break;
 
@@ -348,8 +348,8 @@ public class GameManager : Singleton<GameManager>
 			_timeText.text = "000";
 
 			// Initialize pause stuff
-			GameObject _pausePanel = GameObject.FindWithTag( "PausePanel" );
-			_pausePanel.SetActive( false );
+			GameObject pausePanel = GameObject.FindWithTag( "PausePanel" );
+			pausePanel.SetActive( false );
 
 			GameObject debugBtn = GameObject.FindWithTag( "DebugBtn" );
 			if( !IsDebug )
@@ -443,12 +443,12 @@ public class GameManager : Singleton<GameManager>
 
 		foreach( var kvp in _aspectRatioToTag )
 		{
-			var obj = GameObject.FindGameObjectWithTag( kvp.Value );
+			var canvas = GameObject.FindGameObjectWithTag( kvp.Value );
 			// Every aspect-tagged canvas must exist in the play scene; all but the chosen one are
 			// hidden.
 			if( kvp.Value != _canvasTag )
 			{
-				obj.SetActive( false );
+				canvas.SetActive( false );
 			}
 		}
 	}
@@ -482,11 +482,11 @@ public class GameManager : Singleton<GameManager>
 		}
 		else if( sender is FallingObjectBase )
 		{
-			var _object = sender as FallingObjectBase;
+			var fallingObject = sender as FallingObjectBase;
 			// Format "+#;-#;0" shows positives with a plus, negatives with a minus and zero as
 			// "0", e.g. 50 becomes "+50".
-			ShowScoreText( _object.gameObject.transform.position, _object.BaseValue.ToString( "+#;-#;0" ), new Color( 1, 1, 0 ) );
-			IncrementPoints( _object.BaseValue );
+			ShowScoreText( fallingObject.gameObject.transform.position, fallingObject.BaseValue.ToString( "+#;-#;0" ), new Color( 1, 1, 0 ) );
+			IncrementPoints( fallingObject.BaseValue );
 		}
 
 		// Assumes every sender is a FallingObjectBase; a slow-time box falls through here too, so
@@ -516,13 +516,13 @@ public class GameManager : Singleton<GameManager>
 	public void BoxHitDefault( object sender, FallingObjectHitEventArgs e )
 	{
 		GameObject hitByObj = e.HitByGameObject;
-		var _object = ( FallingObjectBase )sender;
+		var fallingObject = ( FallingObjectBase )sender;
 
 		if( hitByObj.gameObject.tag == "Bolt" )
 		{
 			// Made kinematic while damage is applied; if the object survives it is made dynamic
 			// again below with a faster velocity.
-			_object.gameObject.rigidbody2D.isKinematic = true;
+			fallingObject.gameObject.rigidbody2D.isKinematic = true;
 
 			BoltBehaviour bb = hitByObj.gameObject.GetComponent<BoltBehaviour>();
 			if( bb == null )
@@ -530,26 +530,26 @@ public class GameManager : Singleton<GameManager>
 				Debug.LogError( "Hit by bolt with no behaviour" );
 				return;
 			}
-			_object.Health -= bb.DamageRate;
+			fallingObject.Health -= bb.DamageRate;
 			bb.Kill();
 
-			if( _object.Health <= 0 )
+			if( fallingObject.Health <= 0 )
 			{
-				_object.gameObject.rigidbody2D.velocity = Vector2.zero;
+				fallingObject.gameObject.rigidbody2D.velocity = Vector2.zero;
 			}
 		}
 		else if( hitByObj.gameObject.layer == LayerMask.NameToLayer( "explosion_bits" ) && !( sender is FallingObjectTwoStage ) )
 		{
 			// Two stage falling objects aren't very good at being destroyed by bombs, and we don't want to make it too easy.
-			_object.Health = 0;
+			fallingObject.Health = 0;
 		}
 
-		if( _object.Health > 0 )
+		if( fallingObject.Health > 0 )
 		{
-			_object.gameObject.rigidbody2D.isKinematic = false;
+			fallingObject.gameObject.rigidbody2D.isKinematic = false;
 			// Survivors resume at 1.5 times their movement speed, so each non-lethal hit speeds
 			// the object up.
-			_object.gameObject.rigidbody2D.velocity = _object.gameObject.GetComponent<MovementComponent2D>().MoveSpeed * 1.5f;
+			fallingObject.gameObject.rigidbody2D.velocity = fallingObject.gameObject.GetComponent<MovementComponent2D>().MoveSpeed * 1.5f;
 		}
 	}
 

@@ -172,7 +172,7 @@ namespace LansaDex.Ads
             if(sender is InterstitialAdNetwork)
             {
                 InterstitialAdNetwork network = (InterstitialAdNetwork)sender;
-                int idx = _networks.FindIndex((InterstitialAdNetwork netId) => netId.Id == network.Id);                
+                int idx = _networks.FindIndex((InterstitialAdNetwork other) => other.Id == network.Id);                
                 _networks[idx].Priority += 10;
                 _networks.Sort();  
             }

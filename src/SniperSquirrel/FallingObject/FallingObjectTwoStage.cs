@@ -64,17 +64,17 @@ namespace SniperSquirrel.FallingObject
         
         if (FirstStageParticleSystem != null)
         {
-          GameObject o =
+          GameObject particles =
             ((GameObject)Instantiate(FirstStageParticleSystem,
                                      transform.position, 
                                      Quaternion.identity));
           // Particle size and speed follow the object scale so effects match scaled objects; for
           // example a y scale of 0.5 halves both.
-          o.particleSystem.startSize*= GameManager.Instance.ObjectScale.y;
-          o.particleSystem.startSpeed*= GameManager.Instance.ObjectScale.y;
-          o.particleSystem.Play();
+          particles.particleSystem.startSize*= GameManager.Instance.ObjectScale.y;
+          particles.particleSystem.startSpeed*= GameManager.Instance.ObjectScale.y;
+          particles.particleSystem.Play();
           // The extra half second lets the last particles fade before the object is destroyed.
-          Destroy(o, o.particleSystem.duration + 0.500f);
+          Destroy(particles, particles.particleSystem.duration + 0.500f);
         }
       }
     }

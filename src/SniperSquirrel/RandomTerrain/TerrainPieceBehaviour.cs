@@ -73,22 +73,22 @@ namespace SniperSquirrel.RandomTerrain
       spriteRenderer.sprite = d.sprite;
       edgeCollider2D.Reset();
       // Copies the points so that no piece shares the data's arrays.
-      Vector2[] _ps = new Vector2[d.groundPoints.Length];
+      Vector2[] points = new Vector2[d.groundPoints.Length];
       int it;
       for (it=0; it < d.groundPoints.Length; it++)
       {
-        _ps[it] = d.groundPoints[it];
+        points[it] = d.groundPoints[it];
       }
-      edgeCollider2D.points = _ps;
+      edgeCollider2D.points = points;
       
       trigger.Reset();
       trigger.isTrigger = true;
-      _ps = new Vector2[d.triggerPoints.Length];
+      points = new Vector2[d.triggerPoints.Length];
       for (it=0; it < d.triggerPoints.Length; it++)
       {
-        _ps[it] = d.triggerPoints[it];
+        points[it] = d.triggerPoints[it];
       }
-      trigger.points = _ps;
+      trigger.points = points;
     }
   }
 }

@@ -139,7 +139,7 @@ namespace SniperSquirrel.ScoreSaving
     {
       // Level numbers are used as dictionary keys directly, so 0 to 19 are valid here.
       ScoreData orig = null;
-      bool save = false;
+      bool skipSave = false;
       switch (actNum)
       {
         case 1:
@@ -154,10 +154,10 @@ namespace SniperSquirrel.ScoreSaving
         default:
           Debug.LogError("Invalid Act number when trying to save Act Scores");
           // An invalid act sets the flag that skips both the comparison and the save.
-          save = true;
+          skipSave = true;
         break;
       }
-      if (!save && 
+      if (!skipSave && 
           compareAndUpdateScore(orig, score))
       {
           Save();
