@@ -339,12 +339,10 @@ public class GameManager : Singleton<GameManager>
 			_adIndicator.SetActive( false );
 
 			// Initialize play text
-			GameObject scoreText = GameObject.Find("ScoreText");
-			_scoreText = scoreText.GetComponent<Text>();
+			_scoreText = GameObject.Find("ScoreText").GetComponent<Text>();
 			_scoreText.text = "0";
 
-			GameObject timeText = GameObject.Find("TimeText");
-			_timeText = timeText.GetComponent<Text>();
+			_timeText = GameObject.Find("TimeText").GetComponent<Text>();
 			_timeText.text = "000";
 
 			// Initialize pause stuff

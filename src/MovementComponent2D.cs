@@ -86,13 +86,11 @@ public class MovementComponent2D : MonoBehaviour
 
     public void StopInX()
     {
-        var velocity = new Vector2(0f, rigidbody2D.velocity.y);
-        rigidbody2D.velocity = velocity;
+        rigidbody2D.velocity = new Vector2(0f, rigidbody2D.velocity.y);
     }
 
     public void StopInY()
     {
-        var velocity = new Vector2(rigidbody2D.velocity.x, 0f);
-        rigidbody2D.velocity = velocity;
+        rigidbody2D.velocity = new Vector2(rigidbody2D.velocity.x, 0f);
     }
 }
