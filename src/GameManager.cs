@@ -943,7 +943,7 @@ public class InfiniteModeLevelData
 		// Add the handler
 		InfiniteModeHitBottmHandler = new FallingObjectHitBottomEventHandler( infiniteModeHitBottmHandler );
 
-		for( int i = 0; i < 3; ++i )
+		for( int i = 0; i < _missedImgs.Length; ++i )
 		{
 			_missedImgs[ i ] = GameObject.FindGameObjectWithTag( "Missed0" + ( i + 1 ).ToString() ).GetComponent<Image>();
 			Debug.Log( _missedImgs[ i ] == null );
